@@ -191,7 +191,7 @@ namespace Lantedor.Synergis.Common.Interfaces.DatastoreProxy.Entities
             if (action is MediaProcessorRoleStatisticsAction)
             {
                 // As the server, the role answers later: its statistics changed.
-                Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() =>
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                     m_manager.Invalidate(EntityGuid, EntityType.Role, ValidFlags.ActiveFeatureVersion)));
             }
         }
