@@ -63,14 +63,20 @@ namespace Lantedor.Media.Processor.Controls.Tests
         }
 
         [Fact]
-        public void SaveData_WritesTheAgentsAndTheRoleXml_AndIsFalseWithoutRole()
+        public void SaveData_WritesTheAgentsAndTheRoleXml_SkippingMissingAndUnreadableAgents_AndIsFalseWithoutRole()
         {
+            var manager = m_workspace.EntityManager;
+            var gamma = manager.Add(new Server { Name = "Gamma" });
+            var unreadable = manager.Add(new Agent { ServerId = gamma.EntityGuid, XmlData = "<Camera />" });
+            m_role.AgentServers[manager.Add(new Server { Name = "Beta" }).EntityGuid] = Guid.NewGuid();
+            m_role.AgentServers[gamma.EntityGuid] = unreadable.EntityGuid;
             Assert.False(m_presenter.SaveData());
             m_presenter.Initialize(m_workspace, m_role);
 
             Assert.True(m_presenter.SaveData());
 
             Assert.Equal(MediaProcessorAgentXml.Deserialize(AgentXml).Serialize(), m_agent.XmlData);
+            Assert.Equal("<Camera />", unreadable.XmlData);
             Assert.Equal(new MediaProcessorXml().Serialize(), m_role.SpecificXml);
         }
 

@@ -78,7 +78,7 @@ namespace Lantedor.Media.Processor.Controls
         {
             using (AgentConfigurationDlg dialog = new AgentConfigurationDlg())
             {
-                var current = AgentConfiguration[server.Guid];
+                AgentConfiguration.TryGetValue(server.Guid, out var current);
                 dialog.Initialize(Workspace, AgentConfiguration.Keys.ToList(), server.Guid, current);
                 var res = ((Window)dialog).ShowDialog();
                 if (res.HasValue && res.Value)
@@ -175,8 +175,10 @@ namespace Lantedor.Media.Processor.Controls
                 {
                     // Get the agent.
                     var agent = Proxy.EntityManager.GetEntity<IBOAgent>(agentGuid);
-
-                    var agentConfiguration = AgentConfiguration[agent.ServerId];
+                    if (agent == null || !AgentConfiguration.TryGetValue(agent.ServerId, out var agentConfiguration))
+                    {
+                        continue;
+                    }
 
                     agent.XmlData = agentConfiguration.Serialize();
                 }
