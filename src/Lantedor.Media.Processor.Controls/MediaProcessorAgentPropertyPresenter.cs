@@ -80,7 +80,7 @@ namespace Lantedor.Media.Processor.Controls
             {
                 AgentConfiguration.TryGetValue(server.Guid, out var current);
                 dialog.Initialize(Workspace, AgentConfiguration.Keys.ToList(), server.Guid, current);
-                var res = ((Window)dialog).ShowDialog();
+                var res = dialog.ShowDialog();
                 if (res.HasValue && res.Value)
                 {
                     UpdateAgentConfiguration(server.Guid, dialog.AgentConfiguration);
@@ -136,7 +136,7 @@ namespace Lantedor.Media.Processor.Controls
                     }
                 }
 
-                var unused = MediaProcessor.GetSpecificDeserializeXml(MediaProcessorXml.Deserialize);
+                MediaProcessor.GetSpecificDeserializeXml(MediaProcessorXml.Deserialize);
 
                 AgentServers.Clear();
                 foreach (var server in MediaProcessor.AgentServers.Keys)
@@ -183,10 +183,10 @@ namespace Lantedor.Media.Processor.Controls
                     agent.XmlData = agentConfiguration.Serialize();
                 }
 
-                var mpxnl = MediaProcessor.GetSpecificDeserializeXml(MediaProcessorXml.Deserialize);
-                if (mpxnl != null)
+                var mediaProcessorXml = MediaProcessor.GetSpecificDeserializeXml(MediaProcessorXml.Deserialize);
+                if (mediaProcessorXml != null)
                 {
-                    MediaProcessor.SpecificXml = mpxnl.Serialize();
+                    MediaProcessor.SpecificXml = mediaProcessorXml.Serialize();
                 }
 
                 return true;
