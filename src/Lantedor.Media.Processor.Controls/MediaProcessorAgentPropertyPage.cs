@@ -72,17 +72,15 @@ public class MediaProcessorAgentPropertyPage : RoleConfigurationPageBase, ICompo
 
 	private void OnEditServerExecuted(object sender, ExecutedRoutedEventArgs e) {
 		ServerModel serverModel = m_agentServerList.SelectedItem as ServerModel;
-		MediaProcessorAgentPropertyPresenter presenter = m_presenter;
-		presenter.EditAgent(serverModel);
+		m_presenter.EditAgent(serverModel);
 	}
 
 	private void OnProxyEntityInvalidated(object sender, EntityInvalidatedEventArgs e) {
-		foreach (EventUpdateData update in e.Updates) {
-			EventUpdateData data = update;
+		foreach (EventUpdateData data in e.Updates) {
 			if (data.EntityType == EntityType.Server && (data.ValidFlag & (ValidFlags.NameOrShortName | ValidFlags.Started | ValidFlags.Name | ValidFlags.Commissioned)) > 0) {
 				var serverModel = m_presenter.AgentServers.FirstOrDefault((ServerModel s) => s.Guid == data.EntityGuid);
 				serverModel?.UpdateIconAndText(m_workspace.Proxy);
-			} else if (data.EntityType == EntityType.Role && data.EntityGuid == m_presenter.MediaProcessor!.EntityGuid && data.IsFlagSet(ValidFlags.EntityConfig)) {
+			} else if (data.EntityType == EntityType.Role && data.EntityGuid == m_presenter.MediaProcessor.EntityGuid && data.IsFlagSet(ValidFlags.EntityConfig)) {
 				m_presenter.RefreshData();
 				break;
 			}

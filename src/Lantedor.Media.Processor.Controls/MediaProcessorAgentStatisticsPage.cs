@@ -91,7 +91,7 @@ public class MediaProcessorAgentStatisticsPage : RoleConfigurationPageBase, ICom
 
     private void OnProxyEntityInvalidated(object sender, EntityInvalidatedEventArgs e) {
         foreach (EventUpdateData update in e.Updates) {
-            if (update.EntityType == EntityType.Role && update.EntityGuid == m_presenter.MediaProcessor!.EntityGuid) {
+            if (update.EntityType == EntityType.Role && update.EntityGuid == m_presenter.MediaProcessor.EntityGuid) {
                 if (update.IsFlagSet(ValidFlags.ActiveFeatureVersion)) {
                     string xmlStatistics = m_presenter.MediaProcessor?.XmlStatistics;
                     try {
@@ -100,7 +100,7 @@ public class MediaProcessorAgentStatisticsPage : RoleConfigurationPageBase, ICom
                         m_processorCoresStats.Clear();
                         m_processorCoresStats.AddRange(xmlStats.ProcessorCoreStats);
                     } catch (Exception exception) {
-                        Logger!.TraceWarning(exception, "Exception while trying to update Media Processor stats");
+                        Logger.TraceWarning(exception, "Exception while trying to update Media Processor stats");
                     }
                     IsRefreshing = false;
                     return;
