@@ -121,7 +121,7 @@ public class AgentConfigurationDlg : WorkspaceWindow, System.Windows.Markup.ICom
 			if (entity is not null) {
 
                 var listOfConfiguredPorts = entity.GetListOfConfiguredPorts();
-                for (ushort candidate = (ushort)defaultPort; candidate < 65535; candidate++) {
+                for (ushort candidate = (ushort)defaultPort; candidate < ushort.MaxValue; candidate++) {
 					if (!listOfConfiguredPorts.Contains(candidate)) {
 						port = candidate;
 						break;
